@@ -22,6 +22,7 @@ namespace TimeLapseCompiler
         public Form1()
         {
             Text = "TimeLapseCompiler";
+            Size = new Size(700, 460);
             codecBox.Items.AddRange(new[] { "FLV1", "H263P", "MPEG2", "MPEG4", "MSMPEG4v2", "MSMPEG4v3", "WMV1", "WMV2", "Raw" });
             codecBox.SelectedItem = "MPEG4";
             Button addPictures = new Button { Text = "Add Pictures", AutoSize = true }, createMovie = new Button { Text = "Create Movie", AutoSize = true };
@@ -32,7 +33,7 @@ namespace TimeLapseCompiler
                     pictures.Items.AddRange(dialog.FileNames);
             };
             createMovie.Click += CreateMovie_Click;
-            FlowLayoutPanel settings = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
+            FlowLayoutPanel settings = new FlowLayoutPanel { Dock = DockStyle.Left, FlowDirection = FlowDirection.TopDown, AutoSize = true };
             settings.Controls.AddRange(new Control[] { addPictures, Label("Movie name"), movieName, Label("Frame size"), widthBox, heightBox,
                 Label("Frame rate"), framerateBox, Label("Bit rate"), bitRateBox, Label("Codec"), codecBox, createMovie });
             Controls.AddRange(new Control[] { pictures, settings, progressBar });
