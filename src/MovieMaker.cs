@@ -75,7 +75,7 @@ namespace TimeLapseCompiler
                             // Each picture is scaled to the width and height passed to Open, so
                             // every frame matches the video's frame size whatever the photo's own
                             // size.
-                            Bitmap bmi = new Bitmap((Image)image.Clone(), Form1.width, Form1.height);
+                            Bitmap bmi = new Bitmap(image, Form1.width, Form1.height);
 
                             writer.WriteVideoFrame(bmi);
                             bmi.Dispose();
@@ -91,9 +91,9 @@ namespace TimeLapseCompiler
                     }
                     writer.Close();
                 }
-                catch
+                catch (Exception e)
                 {
-                    MessageBox.Show("There was an error in Your settings and the movie could not be created!\nPlease do not use special characters in the Movie Name, and make sure the resolution settings are correct!", "Error creating Movie", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show("There was an error in Your settings and the movie could not be created!\nPlease do not use special characters in the Movie Name, and make sure the resolution settings are correct!\n" + e.Message, "Error creating Movie", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 
             }
