@@ -22,8 +22,6 @@ namespace TimeLapseCompiler
 
         private static void CreateMovie(List<Image> imageListBIG)
         {
-            List<Image> imageList = imageListBIG;
-
             using (VideoFileWriter writer = new VideoFileWriter())
             {
                 try
