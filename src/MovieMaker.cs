@@ -66,9 +66,9 @@ namespace TimeLapseCompiler
                     writer.Open(Form1.MovieFileName + ".avi", Form1.width, Form1.height, MovieMakerFramerate, codec, Form1.BitRate);
 
                     // Frames are taken from Form1.filenames in list order, one frame per file.
-                    foreach (string i in Form1.filenames)
+                    foreach (string fileName in Form1.filenames)
                     {
-                        using(Image image = Image.FromFile(i))
+                        using(Image image = Image.FromFile(fileName))
                         {
                             // Each picture is scaled to the width and height passed to Open, so
                             // every frame matches the video's frame size whatever the photo's own
